@@ -170,7 +170,7 @@ namespace FenroFen.PocketPC.Expenses {
       this.label1.ForeColor = System.Drawing.Color.FromArgb(0, 38, 75);
       this.label1.Location = new System.Drawing.Point(8, 210);
       this.label1.Size = new System.Drawing.Size(135, 16);
-      this.label1.Text = "Company Paid:";
+      this.label1.Text = "Employee Paid:";
       this.label1.Visible = false;
       // 
       // labelPaidByMe
@@ -278,7 +278,7 @@ namespace FenroFen.PocketPC.Expenses {
       this.label3.ForeColor = System.Drawing.Color.FromArgb(0, 38, 75);
       this.label3.Location = new System.Drawing.Point(8, 195);
       this.label3.Size = new System.Drawing.Size(135, 16);
-      this.label3.Text = "Employee Paid:";
+      this.label3.Text = "Company Paid:";
       this.label3.Visible = false;
       // 
       // labelTotalCurrency
@@ -328,7 +328,7 @@ namespace FenroFen.PocketPC.Expenses {
       this.Controls.Add(this.label1);
       this.Menu = this.mainMenu1;
       this.Load += new System.EventHandler(this.ExpenseReportForm_Load);
-      this.Closed += new System.EventHandler(this.ExpenseReportForm_Closed);
+      this.Closing += new System.ComponentModel.CancelEventHandler(this.ExpenseReportForm_Closed);
       this.Paint += new System.Windows.Forms.PaintEventHandler(this.ExpenseReportForm_Paint);
 
     }
@@ -765,6 +765,7 @@ namespace FenroFen.PocketPC.Expenses {
 
       FormManager.AppSettings["ItemCurrency"]  = ExpenseManager.PrItemCurrency.PrISOcode;
       FormManager.AppSettings["ItemCountry"]   = ExpenseManager.PrItemCurrency.PrCountryCode;
+      FormManager.SaveSettings();
     }
 
     /// <summary>

@@ -161,7 +161,7 @@ namespace FenroFen.PocketPC.Expenses
 					// Throws when the file is missing, which sends control to the catch that loads
 					// the plain image. If the plain file is missing too, that exception reaches
 					// the caller.
-					img = new Bitmap(mDirectory + @"\" + key);
+					img = new Bitmap(Path.Combine(mDirectory, key));
 					mImages[key] = img;
 				}
 			}
@@ -171,7 +171,7 @@ namespace FenroFen.PocketPC.Expenses
 				img = (Bitmap)mImages[imageName];
 				if (img == null)
 				{
-					img = new Bitmap(mDirectory + @"\" + imageName);
+					img = new Bitmap(Path.Combine(mDirectory, imageName));
 					mImages[imageName] = img;
 				}
 			}

@@ -171,6 +171,7 @@ namespace FenroFen.PocketPC.Expenses
 			// menuItem5
 			// 
 			this.menuItem5.Text = "Report Rates...";
+			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
 			// 
 			// menuItem2
 			// 
@@ -443,6 +444,11 @@ namespace FenroFen.PocketPC.Expenses
 		private void menuItem4_Click(object sender, System.EventArgs e)
 		{
 			FormManager.MenuUpdateCurrencyRates(this);
+		}
+
+		private void menuItem5_Click(object sender, System.EventArgs e)
+		{
+			FormManager.MenuReportRates(this);
 		}
 
 		private void menuItem9_Click(object sender, System.EventArgs e)

@@ -178,6 +178,18 @@ namespace FenroFen.PocketPC.Expenses
 
         }
 
+        /// <summary>
+        /// Builds the image buttons once and gives the three message labels their text.
+        /// </summary>
+        private void InitilizeContols()
+        {
+            this.InitializeImageButtons();
+
+            this.labelMessageA2.Text = FenroFen.Subscription.OnlineActivationManager.GetString("strMessageA2");
+            this.labelMessageA3.Text = FenroFen.Subscription.OnlineActivationManager.GetString("strMessageA3");
+            this.labelMessageA4.Text = FenroFen.Subscription.OnlineActivationManager.GetString("strMessageA4");
+        }
+
         private void InitializeImageButtons()
         {
             // Guard against building the buttons twice. Activate is created last, so a non-null

@@ -225,6 +225,17 @@ namespace FenroFen.PocketPC.Expenses
         }
         #endregion
 
+        private void SubscriptionFormB_Load(object sender, EventArgs e)
+        {
+            Text = FormManager.GetString("strTitle");
+            // The status line names the subscription status that PrStatus stands for.
+            labelMessageB1.Text = OnlineActivationManager.GetString("strStatus" + OnlineActivationManager.GetManager().PrStatus);
+            labelMessageB2.Text = OnlineActivationManager.GetString("strMessageB2");
+            labelMessageB3.Text = OnlineActivationManager.GetString("strMessageB3");
+            textBoxEmail.Text = OnlineActivationManager.GetEmail();
+            textBoxPassword.Text = OnlineActivationManager.GetPassword();
+        }
+
         private void SubscriptionFormB_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             // The background is painted first so that the title and transparent controls draw on
