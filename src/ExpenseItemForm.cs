@@ -264,6 +264,7 @@ namespace FenroFen.PocketPC.Expenses
 			// 
 			// ExpenseItemForm
 			// 
+			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.Controls.Add(this.comboSubCategory);
 			this.Controls.Add(this.comboCurrency);
 			this.Controls.Add(this.labelItem);

@@ -301,6 +301,7 @@ namespace FenroFen.PocketPC.Expenses
 			// 
 			// ExpenseManagerForm
 			// 
+			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.Controls.Add(this.listBoxReports);
 			this.Controls.Add(this.labelDays);
 			this.Controls.Add(this.labelDaysNumber);

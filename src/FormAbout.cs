@@ -104,6 +104,7 @@ namespace FenroFen.PocketPC.Expenses
 			// 
 			// FormAbout
 			// 
+			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.Controls.Add(this.button1);
 			this.Controls.Add(this.label5);
 			this.Controls.Add(this.label4);

@@ -221,6 +221,7 @@ namespace FenroFen.PocketPC.Expenses
             // 
             // ItemRateForm
             // 
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Controls.Add(this.labelHomeCurrency);
             this.Controls.Add(this.textBoxAmount);
             this.Controls.Add(this.label5);

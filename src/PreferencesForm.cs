@@ -126,6 +126,7 @@ namespace FenroFen.PocketPC.Expenses
             // 
             // PreferencesForm
             // 
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Controls.Add(this.comboCurrency);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.labelTitle);

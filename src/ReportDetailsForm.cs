@@ -290,6 +290,7 @@ namespace FenroFen.PocketPC.Expenses
 			// 
 			// ReportDetailsForm
 			// 
+			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.Controls.Add(this.labelReportID);
 			this.Controls.Add(this.labelID);
 			this.Controls.Add(this.labelTitle);

@@ -137,6 +137,7 @@ namespace FenroFen.PocketPC.Expenses
             // 
             // ReportRatesForm
             // 
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Controls.Add(this.labelName);
             this.Controls.Add(this.labelTitle);
             this.Menu = this.mainMenu1;

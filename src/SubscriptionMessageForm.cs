@@ -77,6 +77,7 @@ namespace FenroFen.PocketPC.Expenses
             // 
             // SubscriptionMessageForm
             // 
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Controls.Add(this.labelMessage);
             this.Controls.Add(this.checkBoxDontShowAgain);
             this.Controls.Add(this.label1);

@@ -18,7 +18,7 @@ namespace FenroFen.Expense.BusinessLogic
 		private string mSubCategory;
 		private DateTime mDate;
 		private string mDescription;
-		private string mPaymentMethod;
+		private string mPaymentMethod = "";
 		private Receipt mReceipt = new Receipt();
 		private ItemType mType;
 		private bool mIsDeleted;
@@ -91,6 +91,10 @@ namespace FenroFen.Expense.BusinessLogic
 			set { mDescription = value; }
 		}
 
+		/// <summary>
+		/// The payment method's name; empty, never null, while none was picked, since the item
+		/// screen looks it up in its list.
+		/// </summary>
 		public string PrPaymentMethod
 		{
 			get { return mPaymentMethod; }

@@ -266,6 +266,16 @@ namespace FenroFen.Controls.PocketPC
 		#endregion
 
 		#region "Painting"
+		/// <summary>
+		/// The forms make their buttons while they paint, and Mono drops the first paint of a
+		/// control made then: it is asked for again once that paint is over.
+		/// </summary>
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			BeginInvoke(new MethodInvoker(Invalidate));
+		}
+
 		protected override void OnTextChanged(EventArgs e)
 		{
 			base.OnTextChanged(e);
