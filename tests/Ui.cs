@@ -29,6 +29,14 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		static System.Windows.Forms.Timer mTimer;
 		static Queue<KeyValuePair<string, Action<Form>>> mExpected = new Queue<KeyValuePair<string, Action<Form>>>();
 		static ArrayList mRunning = new ArrayList();
+		static DateTime mDeadline;
+
+		/// <summary>
+		/// How long a test may run before the dialogs left open are closed and the test fails.
+		/// </summary>
+		const int kTimeoutSeconds = 30;
+		const string kFailed = "HANDLER FAILED: ";
+		const string kTimedOut = "TIMED OUT: ";
 
 		/// <summary>
 		/// The text of every message box shown during the test, in order.
@@ -60,6 +68,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			{
 				try
 				{
+					mDeadline = DateTime.Now.AddSeconds(kTimeoutSeconds);
 					Reset();
 					test();
 					if (mExpected.Count > 0)
@@ -77,6 +86,15 @@ namespace FenroFen.PocketPC.Expenses.Tests
 					foreach (Form f in new ArrayList(Application.OpenForms))
 					{
 						f.Dispose();
+					}
+				}
+				foreach (string alert in PrAlerts)
+				{
+					// A fault inside a dialog is the first cause of what failed after it.
+					if (alert.StartsWith(kFailed) || alert.StartsWith(kTimedOut))
+					{
+						error = new Exception(alert, error);
+						break;
 					}
 				}
 			});
@@ -111,35 +129,50 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		/// </summary>
 		static void OnTick(object sender, EventArgs e)
 		{
-			if (mExpected.Count == 0 || Application.OpenForms.Count == 0)
+			if (Application.OpenForms.Count == 0)
 			{
 				return;
 			}
 
 			Form top = Application.OpenForms[Application.OpenForms.Count - 1];
+			if (DateTime.Now > mDeadline && top.Modal)
+			{
+				// A dialog that refuses to close is taken down.
+				PrAlerts.Add(kTimedOut + top.GetType().Name);
+				top.Dispose();
+				return;
+			}
+			if (mExpected.Count == 0)
+			{
+				return;
+			}
 			if (!top.Visible || mRunning.Contains(top) || top.GetType().Name != mExpected.Peek().Key)
 			{
 				return;
 			}
 
+			// The handler runs as a message of its own on the dialog's thread: Mono fires no timer
+			// while its Tick runs, so a dialog that the handler opens would never be answered.
 			Action<Form> handler = mExpected.Dequeue().Value;
 			mRunning.Add(top);
-			try
+			top.BeginInvoke((MethodInvoker)delegate
 			{
-				top.Refresh();
-				handler(top);
-			}
-			catch (Exception error)
-			{
-				// The dialog is closed so that the test ends and reports the fault.
-				Console.WriteLine(error);
-				PrAlerts.Add("HANDLER FAILED: " + error.Message);
-				top.DialogResult = DialogResult.Abort;
-			}
-			finally
-			{
-				mRunning.Remove(top);
-			}
+				try
+				{
+					top.Refresh();
+					handler(top);
+				}
+				catch (Exception error)
+				{
+					// The dialog is closed so that the test ends and reports the fault.
+					PrAlerts.Add(kFailed + error);
+					top.DialogResult = DialogResult.Abort;
+				}
+				finally
+				{
+					mRunning.Remove(top);
+				}
+			});
 		}
 
 		/// <summary>
@@ -165,6 +198,41 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		#endregion
 
 		#region Acting as a user
+
+		/// <summary>
+		/// Runs the program, from FormManager.Main or the given start, on a thread of its own until
+		/// it ends; this thread keeps answering the dialogs meanwhile.
+		/// </summary>
+		public static void RunProgram(ThreadStart start)
+		{
+			Exception error = null;
+			Thread program = new Thread(delegate()
+			{
+				try
+				{
+					start();
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+			});
+			program.SetApartmentState(ApartmentState.STA);
+			program.Start();
+			while (!program.Join(20))
+			{
+				Application.DoEvents();
+			}
+			if (error != null)
+			{
+				ExceptionDispatchInfo.Capture(error).Throw();
+			}
+		}
+
+		public static void RunProgram()
+		{
+			RunProgram(delegate() { Call(typeof(FormManager), "Main"); });
+		}
 
 		/// <summary>
 		/// Shows the form and lets it paint, which is when the forms build their image buttons.
@@ -203,7 +271,6 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				items = found;
 			}
 			found.PerformClick();
-			Application.DoEvents();
 		}
 
 		public static object Get(object o, string name)
@@ -256,8 +323,8 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		#region Program state
 
 		/// <summary>
-		/// Puts the program back to its first start: shipped settings, no stored reports, no
-		/// subscription values, and the static state that Main sets up.
+		/// Puts the program back to its first start: shipped settings, no stored reports and no
+		/// subscription values.
 		/// </summary>
 		public static void Reset()
 		{
@@ -269,7 +336,14 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			}
 			File.Copy(Path.Combine(PrDirectory, Path.Combine("Pristine", "AppSettings.xml")), Path.Combine(PrDirectory, "AppSettings.xml"), true);
 			Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(kSubscriptionKey, false);
+			Restart();
+		}
 
+		/// <summary>
+		/// A new start on the files as they are: the static state that Main sets up, afresh.
+		/// </summary>
+		public static void Restart()
+		{
 			Set(typeof(FormManager), "mSettings", null);
 			Set(typeof(FormManager), "mCategories", null);
 			Set(typeof(FormManager), "mFirstLaunch", false);

@@ -266,16 +266,6 @@ namespace FenroFen.Controls.PocketPC
 		#endregion
 
 		#region "Painting"
-		/// <summary>
-		/// The forms make their buttons while they paint, and Mono drops the first paint of a
-		/// control made then: it is asked for again once that paint is over.
-		/// </summary>
-		protected override void OnHandleCreated(EventArgs e)
-		{
-			base.OnHandleCreated(e);
-			BeginInvoke(new MethodInvoker(Invalidate));
-		}
-
 		protected override void OnTextChanged(EventArgs e)
 		{
 			base.OnTextChanged(e);
@@ -299,6 +289,12 @@ namespace FenroFen.Controls.PocketPC
 			e.Graphics.DrawImage(mBackground, this.ClientRectangle, source, GraphicsUnit.Pixel);
 		}
 
+		/// <summary>
+		/// Draws the image, the text and the border. The drawing is flushed at the end: Mono
+		/// paints this double buffered control into an off-screen pixmap and copies it to the
+		/// screen before releasing the pixmap's Graphics, and cairo may still hold drawing back
+		/// (it does for the forms' JPEG backgrounds), which would then never reach the screen.
+		/// </summary>
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
@@ -320,6 +316,7 @@ namespace FenroFen.Controls.PocketPC
 			DrawBorder(g, frame, pressed);
 
 			base.OnPaint(e);
+			g.Flush();
 		}
 
 		/// <summary>
