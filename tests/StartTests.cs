@@ -54,7 +54,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 					Assert.Equal("EUR", combo.Text);
 					combo.SelectedIndex = combo.Items.Count - 1;
 					Assert.True(CurrencyUI.ListBox.Visible);
-					CurrencyUI.ListBox.SelectedItem = FindCurrency("SEK");
+					CurrencyUI.ListBox.SelectedItem = Ui.Listed("SEK");
 					Assert.Equal("SEK", combo.Text);
 					Ui.Click(Ui.Get<Control>(f, "imageButtonSave"));
 				});
@@ -194,18 +194,6 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		{
 			Ui.Call(main, "OnDeactivate", EventArgs.Empty);
 			Ui.Call(main, "OnActivated", EventArgs.Empty);
-		}
-
-		static CurrencyEntity FindCurrency(string iso)
-		{
-			foreach (CurrencyEntity c in ExpenseCurrencyManager.PrList)
-			{
-				if (c.PrISOcode == iso)
-				{
-					return c;
-				}
-			}
-			return null;
 		}
 
 		/// <summary>

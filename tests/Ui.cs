@@ -395,16 +395,24 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			return item;
 		}
 
-		public static CurrencyEntity Currency(string iso)
+		/// <summary>
+		/// The currency as the full list holds it.
+		/// </summary>
+		public static CurrencyEntity Listed(string iso)
 		{
 			foreach (CurrencyEntity c in ExpenseCurrencyManager.PrList)
 			{
 				if (c.PrISOcode == iso)
 				{
-					return (CurrencyEntity)c.Clone();
+					return c;
 				}
 			}
 			throw new ArgumentException(iso);
+		}
+
+		public static CurrencyEntity Currency(string iso)
+		{
+			return (CurrencyEntity)Listed(iso).Clone();
 		}
 
 		static string Country(string iso)
