@@ -328,6 +328,7 @@ namespace FenroFen.PocketPC.Expenses {
       this.Controls.Add(this.label1);
       this.Menu = this.mainMenu1;
       this.Load += new System.EventHandler(this.ExpenseReportForm_Load);
+      // On Closing: under Mono, Application.Exit (Tools > Exit) raises no Closed.
       this.Closing += new System.ComponentModel.CancelEventHandler(this.ExpenseReportForm_Closed);
       this.Paint += new System.Windows.Forms.PaintEventHandler(this.ExpenseReportForm_Paint);
 
