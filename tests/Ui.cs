@@ -135,11 +135,11 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			}
 
 			Form top = Application.OpenForms[Application.OpenForms.Count - 1];
-			if (DateTime.Now > mDeadline && top.Modal)
+			if (DateTime.Now > mDeadline && !top.IsDisposed)
 			{
-				// A dialog that refuses to close is taken down.
+				// A window that stays open past the time, perhaps refusing to close, is taken down.
 				PrAlerts.Add(kTimedOut + top.GetType().Name);
-				top.Dispose();
+				top.BeginInvoke(new MethodInvoker(top.Dispose));
 				return;
 			}
 			if (mExpected.Count == 0)
