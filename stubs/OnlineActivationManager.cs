@@ -11,10 +11,10 @@ using Microsoft.Win32;
 namespace FenroFen.Subscription
 {
 	/// <summary>
-	/// Keeps the subscription's status and the user's email and password in the registry
-	/// (HKEY_CURRENT_USER\Software\FenroFen\Subscription), gives the subscription screens their
-	/// strings, and checks what the user types. Its server cannot be reached: every online request is
-	/// refused.
+	/// Keeps the user's email and password in the registry
+	/// (HKEY_CURRENT_USER\Software\FenroFen\Subscription), holds the subscription's status for the
+	/// running program, gives the subscription screens their strings, and checks what the user
+	/// types. Its server cannot be reached: every online request is refused.
 	/// </summary>
 	public class OnlineActivationManager
 	{
@@ -24,16 +24,6 @@ namespace FenroFen.Subscription
 		/// The key, under HKEY_CURRENT_USER, that holds the subscription's values.
 		/// </summary>
 		private const string kRegistryKey = "Software\\FenroFen\\Subscription";
-
-		/// <summary>
-		/// Value name of the subscription status (a DWORD).
-		/// </summary>
-		private const string kStatusValue = "Status";
-
-		/// <summary>
-		/// Value name of the subscription's expiration time (a QWORD of DateTime ticks).
-		/// </summary>
-		private const string kExpirationTimeValue = "ExpirationTime";
 
 		/// <summary>
 		/// Value name of the user's email address.
@@ -64,6 +54,12 @@ namespace FenroFen.Subscription
 		/// </summary>
 		private static readonly Hashtable mStrings = CreateStrings();
 
+		/// <summary>
+		/// The status this stand-in holds for the running program. Its server never grants a
+		/// subscription, so it is 0 until the program sets it.
+		/// </summary>
+		private uint mStatus = 0;
+
 		#endregion
 
 		#region Constructors
@@ -80,40 +76,28 @@ namespace FenroFen.Subscription
 		#region Properties
 
 		/// <summary>
-		/// The subscription status: 0 not activated, 17 active, 23 expired, 117 disabled. 0 while
-		/// unset.
+		/// The subscription status: 0 not activated, 17 active, 23 expired, 117 disabled. Held only
+		/// by the running program and read from nowhere.
 		/// </summary>
 		public uint PrStatus
 		{
 			get
 			{
-				object value = GetRegistryValue(kStatusValue);
-				if (value is uint)
-				{
-					return (uint)value;
-				}
-
-				return 0;
+				return mStatus;
 			}
 			set
 			{
-				SetRegistryValue(kStatusValue, value);
+				mStatus = value;
 			}
 		}
 
 		/// <summary>
-		/// When the subscription ends. DateTime.MinValue while unset.
+		/// When the subscription ends: DateTime.MinValue, as no subscription was ever granted.
 		/// </summary>
 		public DateTime PrExpirationTime
 		{
 			get
 			{
-				object value = GetRegistryValue(kExpirationTimeValue);
-				if (value is long)
-				{
-					return new DateTime((long)value);
-				}
-
 				return DateTime.MinValue;
 			}
 		}
@@ -154,21 +138,13 @@ namespace FenroFen.Subscription
 		}
 
 		/// <summary>
-		/// Writes a value of the subscription's key, creating the key when absent. A uint is stored
-		/// as a DWORD, so that it reads back as a number.
+		/// Writes a value of the subscription's key, creating the key when absent.
 		/// </summary>
 		public static void SetRegistryValue(string name, object value)
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(kRegistryKey))
 			{
-				if (value is uint)
-				{
-					key.SetValue(name, unchecked((int)(uint)value), RegistryValueKind.DWord);
-				}
-				else
-				{
-					key.SetValue(name, value);
-				}
+				key.SetValue(name, value);
 			}
 		}
 
@@ -332,9 +308,6 @@ namespace FenroFen.Subscription
 			strings["strMessageB2"] = "Enter your email address, enter it again to confirm it, and enter your password.";
 			strings["strMessageB3"] = "Then enter your subscription code.";
 			strings["strStatus0"] = "Not activated";
-			strings["strStatus17"] = "Active";
-			strings["strStatus23"] = "Expired";
-			strings["strStatus117"] = "Disabled. Please contact support.";
 			return strings;
 		}
 
