@@ -912,7 +912,25 @@ namespace FenroFen.PocketPC.Expenses
 
 			mVGA = IsVGA();
 
-			Application.Run(new ExpenseReportForm());
+			ExpenseReportForm form = new ExpenseReportForm();
+			ApplicationContext context = new ApplicationContext(form);
+			// Mono: an exit while the summary loads (from report management at start) disposes it
+			// before Mono sets its menu on the window, which is gone by then.
+			form.Disposed += delegate { form.Menu = null; };
+			// Mono: Application.Exit on a screen over the summary posts its quit to that screen's
+			// loop, so this one would wait on with no window. Once this loop is idle again, the quit
+			// is posted to it anew, with no main form, whose window is gone, to carry it.
+			EventHandler idle = delegate
+			{
+				if (form.IsDisposed)
+				{
+					context.MainForm = null;
+					context.ExitThread();
+				}
+			};
+			Application.Idle += idle;
+			Application.Run(context);
+			Application.Idle -= idle;
 
 			ReportMessageWindow.DestroyMessageWindow();
 		}

@@ -109,17 +109,25 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		}
 
 		[Fact]
-		public void ExitRemembersTheReportAndTheItemCurrencyForTheNextStart()
+		public void ExitFromAScreenOverTheSummaryRemembersTheReportAndTheItemCurrency()
 		{
 			Ui.Run(delegate
 			{
 				Ui.Trip("Rome", "EUR");
+				ExpenseManager.SaveReport(ExpenseManager.CreateReport("Oslo"));
 				Ui.Restart();
 				Ui.Expect<ExpenseReportForm>(delegate(ExpenseReportForm f)
 				{
 					Assert.NotNull(RegisteredHandle());
+					Ui.Menu(f, "Reports");
 					Ui.Click(Ui.Get<Control>(f, "imageButtonAddItem"));
-					Ui.Menu(f, "Tools", "Exit");
+					Ui.Click(Ui.Get<Control>(f, "imageButtonAddItem"));
+				});
+				Ui.Expect<ExpenseManagerForm>(delegate(ExpenseManagerForm f)
+				{
+					ListBox list = Ui.Get<ListBox>(f, "listBoxReports");
+					list.SelectedIndex = list.Items.IndexOf("Oslo");
+					Ui.Click(Ui.Get<Control>(f, "imageButtonOpen"));
 				});
 				Ui.Expect<ExpenseItemForm>(delegate(ExpenseItemForm f)
 				{
@@ -127,14 +135,26 @@ namespace FenroFen.PocketPC.Expenses.Tests
 					Ui.Get<ComboBox>(f, "comboCurrency").Text = "GBP";
 					Ui.Click(Ui.Get<Control>(f, "imageButtonSave"));
 				});
+				Ui.Expect<ExpenseItemForm>(f => Ui.Menu(f, "Tools", "Exit"));
+
+				Ui.RunProgram();
+
+				Assert.Null(RegisteredHandle());
+				// Once more from report management, which opens while the summary loads.
+				Ui.Restart();
+				FormManager.AppSettings["LastLaunch"] = DateTime.Now.AddDays(-5).ToString();
+				FormManager.SaveSettings();
+				Console.Error.WriteLine("SETTINGS " + System.IO.File.ReadAllText(System.IO.Path.Combine(Ui.PrDirectory, "AppSettings.xml")));
+				Ui.Restart();
+				Ui.Expect<ExpenseManagerForm>(f => Ui.Menu(f, "Tools", "Exit"));
 
 				Ui.RunProgram();
 
 				Assert.Null(RegisteredHandle());
 				Ui.Restart();
 				ExpenseReportForm main = Ui.Show(new ExpenseReportForm());
-				Assert.StartsWith("Rome ", Ui.Get<Label>(main, "labelTitle").Text);
-				Assert.Equal(8, ((ExpenseItem)ExpenseManager.CurrentReport.PrArrItems[0]).PrAmount);
+				Assert.StartsWith("Oslo ", Ui.Get<Label>(main, "labelTitle").Text);
+				Assert.Equal(8, ((ExpenseItem)Assert.Single(ExpenseManager.CurrentReport.PrArrItems)).PrAmount);
 				Assert.Equal("GBP", ExpenseManager.CreateItem().PrCurrency.PrISOcode);
 			});
 		}

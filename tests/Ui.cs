@@ -30,6 +30,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		static Queue<KeyValuePair<string, Action<Form>>> mExpected = new Queue<KeyValuePair<string, Action<Form>>>();
 		static ArrayList mRunning = new ArrayList();
 		static DateTime mDeadline;
+		static bool mProgramRunning;
 
 		/// <summary>
 		/// How long a test may run before the dialogs left open are closed and the test fails.
@@ -111,10 +112,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			{
 				mHost = new Control();
 				mHost.CreateControl();
-				mTimer = new System.Windows.Forms.Timer();
-				mTimer.Interval = 50;
-				mTimer.Tick += new EventHandler(OnTick);
-				mTimer.Start();
+				StartTimer();
 				ready.Set();
 				Application.Run();
 			});
@@ -124,6 +122,14 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			ready.WaitOne();
 		}
 
+		static void StartTimer()
+		{
+			mTimer = new System.Windows.Forms.Timer();
+			mTimer.Interval = 50;
+			mTimer.Tick += new EventHandler(OnTick);
+			mTimer.Start();
+		}
+
 		/// <summary>
 		/// Hands the top dialog to the next expected handler when it is of the expected kind.
 		/// </summary>
@@ -131,6 +137,15 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		{
 			if (Application.OpenForms.Count == 0)
 			{
+				if (mProgramRunning && DateTime.Now > mDeadline)
+				{
+					// A program left running with no window is ended by this exception, out of its
+					// loop. Mono fires a timer no more once its Tick has thrown: a new one takes over.
+					mProgramRunning = false;
+					mTimer.Dispose();
+					StartTimer();
+					throw new TimeoutException(kTimedOut + "the program, with no window left");
+				}
 				return;
 			}
 
@@ -200,33 +215,24 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		#region Acting as a user
 
 		/// <summary>
-		/// Runs the program, from FormManager.Main or the given start, on a thread of its own until
-		/// it ends; this thread keeps answering the dialogs meanwhile.
+		/// Runs the program, from FormManager.Main or the given start, until it ends, on this thread:
+		/// as on the device, the one that Mono's windowing began on. Its timer answers the dialogs
+		/// meanwhile.
 		/// </summary>
 		public static void RunProgram(ThreadStart start)
 		{
-			Exception error = null;
-			Thread program = new Thread(delegate()
+			mProgramRunning = true;
+			try
 			{
-				try
-				{
-					start();
-				}
-				catch (Exception e)
-				{
-					error = e;
-				}
-			});
-			program.SetApartmentState(ApartmentState.STA);
-			program.Start();
-			while (!program.Join(20))
-			{
-				Application.DoEvents();
+				start();
 			}
-			if (error != null)
+			finally
 			{
-				ExceptionDispatchInfo.Capture(error).Throw();
+				mProgramRunning = false;
 			}
+			// Mono's loop, ending, posts a quit to the loop around it too; it is taken here, before
+			// a dialog's loop would take it and end at once.
+			Application.DoEvents();
 		}
 
 		public static void RunProgram()
@@ -350,6 +356,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 			Set(typeof(FormManager), "mShowOnlineActivation", true);
 			Set(typeof(CurrencyUI), "mCurrencyList", null);
 			Set(typeof(CurrencyUI), "mLastComboBox", null);
+			Set(typeof(ReportMessageWindow), "mMessageWindow", null);
 			CurrencyUI.ListBox.Visible = false;
 
 			ExpenseManager.CurrentReport = null;
