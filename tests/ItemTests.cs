@@ -49,10 +49,12 @@ namespace FenroFen.PocketPC.Expenses.Tests
 
 				ExpenseReportForm main = Ui.Show(new ExpenseReportForm());
 
+				// The list is hidden, so that the summary paints the two hint lines in its place.
 				Assert.False(Ui.Get<ListView>(main, "listReport").Visible);
-				Assert.Equal("0.00", Beside(main, "Total:"));
-				Assert.NotEmpty(FormManager.GetString("strNoItems1"));
-				Assert.NotEmpty(FormManager.GetString("strNoItems2"));
+				foreach (string total in new string[] { "Total:", "Company Paid:", "Employee Paid:", "Personal:" })
+				{
+					Assert.Equal("0.00", Beside(main, total));
+				}
 			});
 		}
 
@@ -149,6 +151,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				{
 					Assert.Equal(FormManager.GetString("strItemEdit"), Ui.Get<Label>(f, "labelItem").Text);
 					Ui.Get<TextBox>(f, "textAmount").Text = "15";
+					Ui.Click(Ui.Get<ImageRadioButton>(f, "radioPersonal"));
 					Ui.Click(Ui.Get<Control>(f, "imageButtonSave"));
 				});
 				Ui.Expect<ExpenseItemForm>(delegate(ExpenseItemForm f)
@@ -162,7 +165,8 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				list.Items[0].Selected = true;
 				Ui.Call(list, "OnItemActivate", EventArgs.Empty);
 				Assert.Equal("15.00 EUR", list.Items[0].SubItems[2].Text);
-				Assert.Equal("15.00", Beside(main, "Employee Paid:"));
+				Assert.Equal("15.00", Beside(main, "Personal:"));
+				Assert.Equal("0.00", Beside(main, "Employee Paid:"));
 
 				Ui.Get<MenuItem>(main, "menuItemDuplicate").PerformClick();
 				Assert.Equal(2, ExpenseManager.CurrentReport.PrArrItems.Count);

@@ -22,6 +22,8 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				ExpenseReport newer = ExpenseManager.CreateReport("Newer");
 				newer.PrDays = 3;
 				newer.PrBudgetAmount = 50;
+				newer.PrAdvancedCashAmount = 70;
+				newer.PrAdvancedCash = Ui.Currency("USD");
 				ExpenseManager.SaveReport(newer);
 				Ui.Restart();
 				ExpenseReportForm main = Ui.Show(new ExpenseReportForm());
@@ -31,6 +33,8 @@ namespace FenroFen.PocketPC.Expenses.Tests
 					Assert.Equal(new object[] { "Newer", "Older" }, Rows(list));
 					list.SelectedIndex = 0;
 					Assert.Equal("50.00", Ui.Get<Label>(f, "labelBudget").Text);
+					Assert.Equal("70.00", Ui.Get<Label>(f, "labelCash").Text);
+					Assert.Equal("USD", Ui.Get<Label>(f, "labelCashCurrency").Text);
 					Assert.Equal("3", Ui.Get<Label>(f, "labelDaysNumber").Text);
 					Assert.Equal(FormManager.GetString("strDays"), Ui.Get<Label>(f, "labelDays").Text);
 					Ui.Click(Ui.Get<Control>(f, "imageButtonOpen"));
@@ -44,7 +48,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		}
 
 		[Fact]
-		public void NewReportRefusesEmptyAndDuplicateNamesThenShowsItsId()
+		public void NewReportRefusesEmptyInvalidAndDuplicateNamesThenShowsItsId()
 		{
 			Ui.Run(delegate
 			{
@@ -52,6 +56,8 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				ExpenseReportForm main = Ui.Show(new ExpenseReportForm());
 				Ui.Expect<ExpenseManagerForm>(f => Ui.Menu(f, "New"));
 				Ui.Expect<ReportDetailsForm>(d => Save(d, " "));
+				Ui.ExpectAlert(DialogResult.OK);
+				Ui.Expect<ReportDetailsForm>(d => Save(d, "Rome/Milan"));
 				Ui.ExpectAlert(DialogResult.OK);
 				Ui.Expect<ReportDetailsForm>(d => Save(d, "ROME"));
 				Ui.ExpectAlert(DialogResult.OK);
@@ -81,7 +87,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 
 				Ui.Menu(main, "Reports");
 
-				Assert.Equal(new string[] { FormManager.GetString("strInvalidNameBody"), FormManager.GetString("strDuplicateNameBody") }, Ui.PrAlerts);
+				Assert.Equal(new string[] { FormManager.GetString("strInvalidNameBody"), FormManager.GetString("strInvalidNameBody"), FormManager.GetString("strDuplicateNameBody") }, Ui.PrAlerts);
 				ExpenseReport oslo = ExpenseManager.CurrentReport;
 				Assert.Equal("Oslo", oslo.PrName);
 				Assert.Equal("Fair", oslo.PrDescription);

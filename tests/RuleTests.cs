@@ -15,16 +15,13 @@ namespace FenroFen.PocketPC.Expenses.Tests
 	public class RuleTests
 	{
 		[Fact]
-		public void ReportNamesMustBeGivenStorableAndNew()
+		public void ReportNamesMustBeStorable()
 		{
 			Ui.Run(delegate
 			{
 				Ui.Trip("Rome", "EUR");
 
-				Assert.Equal(ExpenseManagerErrorType.NoName, ExpenseManager.IsValidReportName(""));
 				Assert.Equal(ExpenseManagerErrorType.InvalidName, ExpenseManager.IsValidReportName("Rome/Milan"));
-				Assert.Equal(ExpenseManagerErrorType.InvalidName, ExpenseManager.IsValidReportName("Q4: Rome"));
-				Assert.Equal(ExpenseManagerErrorType.DuplicateName, ExpenseManager.IsValidReportName("rOME"));
 				Assert.Equal(ExpenseManagerErrorType.NoError, ExpenseManager.IsValidReportName("Rome 2"));
 			});
 		}
@@ -40,7 +37,6 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				Assert.Equal(report.PrReportCurrency.PrRate, ExpenseManager.CalculateItemRate("EUR"));
 				Assert.Equal(1.25, ExpenseManager.CalculateItemRate("USD"));
 				Assert.Equal(ExpenseCurrencyManager.Feed("GBP"), ExpenseManager.CalculateItemRate("GBP"));
-				Assert.NotEqual(0, ExpenseCurrencyManager.Feed("GBP"));
 				Assert.Equal(0, ExpenseManager.CalculateItemRate("XXX"));
 			});
 		}

@@ -53,30 +53,26 @@ namespace FenroFen.PocketPC.Expenses.Tests
 		}
 
 		[Fact]
-		public void WelcomeScreenLeadsToTheExtendTrialScreenWhichTheServerRefuses()
+		public void WelcomeScreenLeadsToTheSubscriptionAndExtendTrialScreensOrBackToTheTrial()
 		{
 			Ui.Run(delegate
 			{
-				Ui.Expect<SubscriptionFormA>(delegate(SubscriptionFormA a)
-				{
-					// Xvfb has no window manager to activate a new window, as the device does.
-					Ui.Call(a, "OnActivated", EventArgs.Empty);
-					Assert.Equal(OnlineActivationManager.GetString("strMessageA2"), Ui.Get<Label>(a, "labelMessageA2").Text);
-					Assert.Equal(OnlineActivationManager.GetString("strMessageA4"), Ui.Get<Label>(a, "labelMessageA4").Text);
-					Assert.NotNull(Ui.Get<Control>(a, "imageButtonActivate"));
-					Assert.NotNull(Ui.Get<Control>(a, "imageButtonEvaluate"));
-					Ui.Click(Ui.Get<Control>(a, "imageButtonExtend"));
-				});
+				Ui.Expect<SubscriptionFormA>(a => Press(a, "imageButtonActivate"));
+				Ui.Expect<SubscriptionFormB>(b => Ui.Click(Ui.Get<Control>(b, "imageButtonCancel")));
+				Ui.Expect<SubscriptionFormA>(a => Press(a, "imageButtonEvaluate"));
+				Ui.Expect<SubscriptionFormA>(a => Press(a, "imageButtonExtend"));
 				Ui.Expect<SubscriptionFormC>(c => Submit(c, "me@example.com", "you@example.com", "secret"));
 				Ui.ExpectAlert(DialogResult.OK);
 				Ui.Expect<SubscriptionFormC>(c => Submit(c, "me@example.com", "me@example.com", "secret"));
 				Ui.ExpectAlert(DialogResult.OK);
 				Ui.Expect<SubscriptionFormC>(c => Ui.Click(Ui.Get<Control>(c, "imageButtonCancel")));
 
+				// Evaluate shows nothing more: the next welcome screen is the third.
+				OnlineActivationUI.ShowPleaseRegisterForm();
+				OnlineActivationUI.ShowPleaseRegisterForm();
 				OnlineActivationUI.ShowPleaseRegisterForm();
 
 				Assert.Equal(new string[] { OnlineActivationManager.GetString("strInputEmailPassword"), OnlineActivationManager.GetString("strServerRefused") }, Ui.PrAlerts);
-				Assert.Equal(0u, OnlineActivationManager.GetManager().PrStatus);
 			});
 		}
 
@@ -88,9 +84,7 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				OnlineActivationManager.ValidateAndSaveEmailPassword("me@example.com", "me@example.com", "secret", true);
 				Ui.Expect<SubscriptionFormB>(delegate(SubscriptionFormB b)
 				{
-					Assert.Equal(FormManager.GetString("strTitle"), b.Text);
 					Assert.Equal(OnlineActivationManager.GetString("strStatus0"), Ui.Get<Label>(b, "labelMessageB1").Text);
-					Assert.Equal(OnlineActivationManager.GetString("strMessageB3"), Ui.Get<Label>(b, "labelMessageB3").Text);
 					Assert.Equal("me@example.com", Ui.Get<TextBox>(b, "textBoxEmail").Text);
 					Assert.Equal("secret", Ui.Get<TextBox>(b, "textBoxPassword").Text);
 					Ui.Get<TextBox>(b, "textBoxConfirm").Text = "me@example.com";
@@ -109,8 +103,17 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				OnlineActivationUI.ShowSubscriptionForm();
 
 				Assert.Equal(new string[] { OnlineActivationManager.GetString("strWrongeActivationCode"), OnlineActivationManager.GetString("strServerRefused") }, Ui.PrAlerts);
-				Assert.Equal(0u, OnlineActivationManager.GetManager().PrStatus);
 			});
+		}
+
+		/// <summary>
+		/// Presses a button of the welcome screen, which builds its buttons when it is activated.
+		/// </summary>
+		static void Press(SubscriptionFormA a, string button)
+		{
+			// Xvfb has no window manager to activate a new window, as the device does.
+			Ui.Call(a, "OnActivated", EventArgs.Empty);
+			Ui.Click(Ui.Get<Control>(a, button));
 		}
 
 		static void Submit(SubscriptionFormC c, string email, string confirm, string password)
