@@ -144,7 +144,6 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				Ui.Restart();
 				FormManager.AppSettings["LastLaunch"] = DateTime.Now.AddDays(-5).ToString();
 				FormManager.SaveSettings();
-				Console.Error.WriteLine("SETTINGS " + System.IO.File.ReadAllText(System.IO.Path.Combine(Ui.PrDirectory, "AppSettings.xml")));
 				Ui.Restart();
 				Ui.Expect<ExpenseManagerForm>(f => Ui.Menu(f, "Tools", "Exit"));
 
