@@ -567,7 +567,7 @@ namespace FenroFen.PocketPC.Expenses {
     /// </summary>
     private bool DeleteItem()
     {
-      int index = listReport.SelectedIndices[0];
+      int index = listReport.SelectedIndices.Count > 0 ? listReport.SelectedIndices[0] : -1;
       if(index >= 0) 
       {
         DialogResult result = FormManager.ShowAlert("strDeleteTitle", "strDeleteMessage", 
@@ -816,6 +816,8 @@ namespace FenroFen.PocketPC.Expenses {
 
     private void menuItemDuplicate_Click(object sender, System.EventArgs e)
     {
+      if(listReport.SelectedIndices.Count == 0)
+        return;
       int index = listReport.SelectedIndices[0];
       ArrayList arrItems = ExpenseManager.CurrentReport.PrArrItems;
       ExpenseItem item = (ExpenseItem)arrItems[index];

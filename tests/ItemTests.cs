@@ -162,6 +162,11 @@ namespace FenroFen.PocketPC.Expenses.Tests
 				});
 				Ui.ExpectAlert(DialogResult.Yes);
 
+				// The context menu is there before a row is selected; Duplicate and Delete then do nothing.
+				Ui.Get<MenuItem>(main, "menuItemDuplicate").PerformClick();
+				Ui.Get<MenuItem>(main, "menuItemDelete").PerformClick();
+				Assert.Single(list.Items);
+
 				list.Items[0].Selected = true;
 				Ui.Call(list, "OnItemActivate", EventArgs.Empty);
 				Assert.Equal("15.00 EUR", list.Items[0].SubItems[2].Text);
