@@ -845,7 +845,7 @@ namespace FenroFen.PocketPC.Expenses
 					if (size < maxWidth)
 					{
 						// Indicate truncation by adding three dots after last character (scaled to fit)
-						ripped = ripped.Remove(ripped.Length - 2, 2);
+						ripped = ripped.Remove(Math.Max(ripped.Length - 2, 0));
 						ripped += @"...";
 
 						// Update destination string

@@ -316,8 +316,11 @@ namespace FenroFen.PocketPC.Expenses
             {
                 mAmount = Double.Parse(textBoxPaidAmount.Text);
                 // This is the inverse of InitItem: an item rate of 1.500 with a report rate of 1.2
-                // stores 0.8. If either parse fails, the earlier values remain.
-                mCurrency.PrRate = ExpenseManager.CurrentReport.PrReportCurrency.PrRate / Double.Parse(textBoxRate.Text);
+                // stores 0.8. If either parse fails, the earlier values remain; a zero rate leaves
+                // the earlier rate.
+                double rate = Double.Parse(textBoxRate.Text);
+                if (rate != 0)
+                    mCurrency.PrRate = ExpenseManager.CurrentReport.PrReportCurrency.PrRate / rate;
             }
             catch {}
         }
@@ -368,7 +371,7 @@ namespace FenroFen.PocketPC.Expenses
 				return;
 
 			// The combo indexes are assumed to match PrCurrencyList entry for entry.
-			mCurrency = (CurrencyEntity)CurrencyUI.PrCurrencyList[((ComboBox)sender).SelectedIndex];
+			mCurrency = (CurrencyEntity)((CurrencyEntity)CurrencyUI.PrCurrencyList[((ComboBox)sender).SelectedIndex]).Clone();
 			mCurrency.PrRate = ExpenseManager.CalculateItemRate(mCurrency.PrISOcode);
             InitItem();
 		}

@@ -53,9 +53,8 @@ namespace FenroFen.PocketPC.Expenses
 		{
 			if(mMessageWindow != null)
 			{
-				// The static field is left set, so a later CreateMessageWindow call creates no new
-				// window.
 				mMessageWindow.Dispose();
+				mMessageWindow = null;
 				mRegistry.DeleteValue(kRegistryKeyHWND);
 			}
 		}

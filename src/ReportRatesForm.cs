@@ -309,11 +309,12 @@ namespace FenroFen.PocketPC.Expenses
                             {
                                 // Turns the displayed rate back into a stored rate: with a report
                                 // rate of 2.0 and a shown 0.500, the stored value is 4.0. A blank
-                                // or unparsable box throws and that currency is left out of the
-                                // new table.
+                                // or unparsable box throws, and a zero has no stored rate: that
+                                // currency is left out of the new table.
                                 double newRate = Convert.ToDouble(this.mRateTextBoxes[i].Text);
                                 double valor = (this.mReportCurrencyRate / newRate);
-                                currency.Add(de.Key, valor);
+                                if (newRate != 0)
+                                    currency.Add(de.Key, valor);
                             }
                             catch
                             {
