@@ -108,7 +108,7 @@ namespace FenroFen.PocketPC.Expenses
 		{
 			get
 			{
-				if ((object)mImageList == null)
+				if (mImageList == null)
 				{
 					Bitmap bitmap = FormManager.GetImage("categoryicon1.gif");
 					mImageList = new ImageList();

@@ -33,7 +33,7 @@ namespace FenroFen.PocketPC.Expenses
 		{
 			get
 			{
-				if ((object)listBoxCurrencies == null)
+				if (listBoxCurrencies == null)
 				{
 					listBoxCurrencies = new ListBox();
 					listBoxCurrencies.Location = new Point(6, 6);
@@ -53,7 +53,7 @@ namespace FenroFen.PocketPC.Expenses
         {
             get
             {
-                if ((object)mCurrencyList == null)
+                if (mCurrencyList == null)
                 {
                     mCurrencyList = BuildCurrencyList(kCurrencyList, kCountryList);
                 }
@@ -64,7 +64,7 @@ namespace FenroFen.PocketPC.Expenses
 		public static void InitCurrencyCombo(ComboBox combo, CurrencyEntity selectedCurrency)
 		{
 			mLastComboBox = combo;
-			if ((object)combo == null)
+			if (combo == null)
 				return;
 
 			AddCurrencyToList(selectedCurrency);
@@ -78,7 +78,7 @@ namespace FenroFen.PocketPC.Expenses
 			// as the request for the full list.
 			combo.Items.Add(FormManager.GetString("strMore"));
 
-			if ((object)selectedCurrency != null)
+			if (selectedCurrency != null)
 				combo.Text = selectedCurrency.PrISOcode;
 		}
 
@@ -98,7 +98,7 @@ namespace FenroFen.PocketPC.Expenses
 
 		private static void SetListSelection(CurrencyEntity selectedCurrency)
 		{
-			if ((object)selectedCurrency == null)
+			if (selectedCurrency == null)
 				return;
 
 			int index = 0;
@@ -134,7 +134,7 @@ namespace FenroFen.PocketPC.Expenses
 
 		private static void AddCurrencyToList(CurrencyEntity c)
 		{
-			if ((object)c == null)
+			if (c == null)
 				return;
 
             // Already present by ISO code: order is unchanged and nothing is saved.
@@ -165,7 +165,7 @@ namespace FenroFen.PocketPC.Expenses
 
 		public static void ResizeCurrencyListBox(InputPanel inputPanel)
 		{
-			if ((object)inputPanel == null)
+			if (inputPanel == null)
 				return;
 			Rectangle r = inputPanel.VisibleDesktop;
 			if (inputPanel.Enabled)

@@ -913,7 +913,7 @@ namespace FenroFen.PocketPC.Expenses {
       {
         ExpenseItem item1 = (ExpenseItem)obj1;
         ExpenseItem item2 = (ExpenseItem)obj2;
-        int ret = item1.PrDate.CompareTo((object)item2.PrDate);
+        int ret = item1.PrDate.CompareTo(item2.PrDate);
         if(mAccesnding == false)
           ret = -ret;
 
@@ -936,7 +936,7 @@ namespace FenroFen.PocketPC.Expenses {
       {
         ExpenseItem item1 = (ExpenseItem)obj1;
         ExpenseItem item2 = (ExpenseItem)obj2;
-        int ret = item1.PrAmount.CompareTo((object)item2.PrAmount);
+        int ret = item1.PrAmount.CompareTo(item2.PrAmount);
         if(mAccesnding == false)
           ret = -ret;
 

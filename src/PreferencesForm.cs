@@ -199,8 +199,8 @@ namespace FenroFen.PocketPC.Expenses
 			imageButtonSave.Location = new System.Drawing.Point(8, 244);
 			imageButtonSave.Size = new System.Drawing.Size(60, 22);
 			imageButtonSave.Click += new System.EventHandler(this.buttonSave_Click);
-			imageButtonSave.Image = (System.Drawing.Image) FormManager.GetImage( "button_Save_Normal.gif" );
-			imageButtonSave.PrPressedImage = (System.Drawing.Image) FormManager.GetImage( "button_Save_Pressed.gif" );
+			imageButtonSave.Image = FormManager.GetImage( "button_Save_Normal.gif" );
+			imageButtonSave.PrPressedImage = FormManager.GetImage( "button_Save_Pressed.gif" );
 			imageButtonSave.PrBackground = background;
 			this.Controls.Add( imageButtonSave );
 			      
@@ -209,8 +209,8 @@ namespace FenroFen.PocketPC.Expenses
             imageButtonCancel.Size = new System.Drawing.Size(60, 22);
             this.Controls.Add(imageButtonCancel);
 			imageButtonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
-			imageButtonCancel.Image = (System.Drawing.Image) FormManager.GetImage( "button_Cancel_Normal.gif" );
-			imageButtonCancel.PrPressedImage = (System.Drawing.Image) FormManager.GetImage( "button_Cancel_Pressed.gif" );
+			imageButtonCancel.Image = FormManager.GetImage( "button_Cancel_Normal.gif" );
+			imageButtonCancel.PrPressedImage = FormManager.GetImage( "button_Cancel_Pressed.gif" );
 			imageButtonCancel.PrBackground = background;
 		}
 

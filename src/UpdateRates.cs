@@ -419,8 +419,8 @@ namespace FenroFen.PocketPC.Expenses
             imageButtonUpdateRates.Size = new Size(98, 22);
 			Controls.Add(imageButtonUpdateRates);
 			imageButtonUpdateRates.Click += new EventHandler(buttonUpdateNow_Click);
-            imageButtonUpdateRates.Image = (Image)FormManager.GetImage("button_UpdateRates_normal.gif");
-            imageButtonUpdateRates.PrPressedImage = (Image)FormManager.GetImage("button_UpdateRates_pressed.gif");
+            imageButtonUpdateRates.Image = FormManager.GetImage("button_UpdateRates_normal.gif");
+            imageButtonUpdateRates.PrPressedImage = FormManager.GetImage("button_UpdateRates_pressed.gif");
             imageButtonUpdateRates.PrBackground = backgroundImage;
 
             Point location = new Point(15, 70);
@@ -428,7 +428,7 @@ namespace FenroFen.PocketPC.Expenses
 
             Point textOffset = new Point(3,3);
 
-            Bitmap buttonImage = new Bitmap((Image)FormManager.GetImage("currencyselect.bmp"));
+            Bitmap buttonImage = new Bitmap(FormManager.GetImage("currencyselect.bmp"));
             
             for(int i=0; i<kNumberOfButtons; i++)
             {
@@ -437,7 +437,7 @@ namespace FenroFen.PocketPC.Expenses
                 mImageButtons[i].Size = size;
                 mImageButtons[i].Transparent = false;
                 location.Offset(0, 25);
-                mImageButtons[i].Image = (Image)buttonImage;
+                mImageButtons[i].Image = buttonImage;
                 mImageButtons[i].Text = mCurrencies[i].PrISOcode;
                 mImageButtons[i].Font = this.Font;
                 mImageButtons[i].TextOffset = textOffset;
