@@ -215,10 +215,8 @@ namespace FenroFen.PocketPC.Expenses
 
 			// Drops the trailing comma so a round trip through BuildCurrencyList yields no empty
 			// entry.
-			string s1 = sbIso.ToString().TrimEnd(',');
-			string s2 = sbCountry.ToString().TrimEnd(',');
-			FormManager.AppSettings[isoCodes] = s1;
-			FormManager.AppSettings[countryCodes] = s2;
+			FormManager.AppSettings[isoCodes] = sbIso.ToString().TrimEnd(',');
+			FormManager.AppSettings[countryCodes] = sbCountry.ToString().TrimEnd(',');
 			FormManager.SaveSettings();
 		}
 	}

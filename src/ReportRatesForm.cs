@@ -312,9 +312,8 @@ namespace FenroFen.PocketPC.Expenses
                                 // or unparsable box throws, and a zero has no stored rate: that
                                 // currency is left out of the new table.
                                 double newRate = Convert.ToDouble(this.mRateTextBoxes[i].Text);
-                                double valor = (this.mReportCurrencyRate / newRate);
                                 if (newRate != 0)
-                                    currency.Add(de.Key, valor);
+                                    currency.Add(de.Key, this.mReportCurrencyRate / newRate);
                             }
                             catch
                             {
