@@ -206,13 +206,13 @@ namespace FenroFen.PocketPC.Expenses
 					else
 					{
 						// Also determine whether the application has been before to assess home currency
-						string strWorldDB = (string)mSettings.AppSettings["HomeCurrency"];
+						string strHomeCurrency = (string)mSettings.AppSettings["HomeCurrency"];
 						// A missing home currency is treated like a first launch, so FirstLaunch()
 						// reports it.
-						if (strWorldDB != null)
+						if (strHomeCurrency != null)
 						{
 							ExpenseManager.PrHomeCurrency = new CurrencyEntity();
-							ExpenseManager.PrHomeCurrency.PrISOcode = strWorldDB;
+							ExpenseManager.PrHomeCurrency.PrISOcode = strHomeCurrency;
 							ExpenseManager.PrHomeCurrency.PrCountryCode = (string)mSettings.AppSettings["HomeCurrencyCountry"];
 						}
 						else
@@ -443,8 +443,8 @@ namespace FenroFen.PocketPC.Expenses
 			if (result == DialogResult.OK)
 			{
 				// Get previous currency
-				string strWorldDB = (string)mSettings.AppSettings["HomeCurrency"];
-				if (strWorldDB == null)
+				string strHomeCurrency = (string)mSettings.AppSettings["HomeCurrency"];
+				if (strHomeCurrency == null)
 				{
 					// Means this is fresh first time launch, in which the online rates list is not updated yet
 					ArrayList rates = CurrencyUI.BuildCurrencyList("OnlineRatesList", "OnlineRatesCountries");
@@ -455,7 +455,7 @@ namespace FenroFen.PocketPC.Expenses
 				}
 
 				// Settings are written only when no home currency was stored or its code changed.
-				if (strWorldDB == null || strWorldDB.CompareTo(form.PrCurrency.PrISOcode) != 0)
+				if (strHomeCurrency == null || strHomeCurrency.CompareTo(form.PrCurrency.PrISOcode) != 0)
 				{
 					ExpenseManager.PrHomeCurrency = form.PrCurrency;
 					// A currency with a null ISO code becomes the home currency in memory but is

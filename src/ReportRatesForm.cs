@@ -158,14 +158,14 @@ namespace FenroFen.PocketPC.Expenses
             // Must be read before the loop, because CalculateItemRate divides by it to fill each
             // text box.
             this.mReportCurrencyRate = ExpenseManager.CurrentReport.PrReportCurrency.PrRate;
-            Point p = new Point(10, 80);
-            Size s = new Size(15, 20);
-            Point p1 = new Point(25, 80);
-            Size s1 = new Size(40, 20);
-            Point p2 = new Point(65, 78);
-            Size s2 = new Size(80, 20);
-            Point p3 = new Point(150, 80);
-            Size s3 = new Size(75, 21);
+            Point oneLocation = new Point(10, 80);
+            Size oneSize = new Size(15, 20);
+            Point reportCurrencyLocation = new Point(25, 80);
+            Size reportCurrencySize = new Size(40, 20);
+            Point rateLocation = new Point(65, 78);
+            Size rateSize = new Size(80, 20);
+            Point isoCodeLocation = new Point(150, 80);
+            Size isoCodeSize = new Size(75, 21);
             // Counts every currency, including those past the seventh, so its position matches the
             // same enumeration order used when saving.
             int i = 0;
@@ -182,21 +182,21 @@ namespace FenroFen.PocketPC.Expenses
                 if (i < kNumberOfButtons)
                 {
                     this.mOneLabels[i] = new System.Windows.Forms.Label();
-                    this.mOneLabels[i].Location = p;
-                    this.mOneLabels[i].Size = s;
+                    this.mOneLabels[i].Location = oneLocation;
+                    this.mOneLabels[i].Size = oneSize;
                     this.mOneLabels[i].Visible = false;
                     this.mOneLabels[i].ForeColor = MainDefines.kTextForeColor;
                     this.mOneLabels[i].Font = f;
-                    p.Offset(0, 24);
+                    oneLocation.Offset(0, 24);
                     this.mOneLabels[i].Text = "1";
                     this.Controls.Add(this.mOneLabels[i]);
 
                     this.mReportCurrencyLabels[i] = new System.Windows.Forms.Label();
-                    this.mReportCurrencyLabels[i].Location = p1;
-                    this.mReportCurrencyLabels[i].Size = s1;
+                    this.mReportCurrencyLabels[i].Location = reportCurrencyLocation;
+                    this.mReportCurrencyLabels[i].Size = reportCurrencySize;
                     this.mReportCurrencyLabels[i].Visible = false;
                     this.mReportCurrencyLabels[i].ForeColor = MainDefines.kTextForeColor;
-                    p1.Offset(0, 24);
+                    reportCurrencyLocation.Offset(0, 24);
                     string key = (string)currency.Key;
                     this.mReportCurrencyLabels[i].Text = key + " =";
                     this.Controls.Add(this.mReportCurrencyLabels[i]);
@@ -204,13 +204,13 @@ namespace FenroFen.PocketPC.Expenses
                     // The argument is taken to be the digit count the box accepts, matching the
                     // three decimals from CalculateItemRate.
                     this.mRateTextBoxes[i] = new FenroFen.Controls.PocketPC.NumericTextBox(3);
-                    this.mRateTextBoxes[i].Location = p2;
-                    this.mRateTextBoxes[i].Size = s2;
+                    this.mRateTextBoxes[i].Location = rateLocation;
+                    this.mRateTextBoxes[i].Size = rateSize;
                     this.mRateTextBoxes[i].BackColor = MainDefines.kTextBackColor;
                     this.mRateTextBoxes[i].ForeColor = MainDefines.kTextForeColor;
                     this.mRateTextBoxes[i].Font = f;
                     this.mRateTextBoxes[i].GotFocus += new EventHandler(ReportRatesForm_GotFocus);
-                    p2.Offset(0, 24);
+                    rateLocation.Offset(0, 24);
                     double rate = (double)currency.Value;
                     // Shows how many report-currency units one unit of this currency is worth; a
                     // zero rate shows as blank.
@@ -218,11 +218,11 @@ namespace FenroFen.PocketPC.Expenses
                     this.Controls.Add(this.mRateTextBoxes[i]);
 
                     this.mISOCodeLabels[i] = new System.Windows.Forms.Label();
-                    this.mISOCodeLabels[i].Location = p3;
-                    this.mISOCodeLabels[i].Size = s3;
+                    this.mISOCodeLabels[i].Location = isoCodeLocation;
+                    this.mISOCodeLabels[i].Size = isoCodeSize;
                     this.mISOCodeLabels[i].Visible = false;
                     this.mISOCodeLabels[i].ForeColor = MainDefines.kTextForeColor;
-                    p3.Offset(0, 24);
+                    isoCodeLocation.Offset(0, 24);
                     this.mISOCodeLabels[i].Text = ExpenseManager.CurrentReport.PrReportCurrency.PrISOcode;
                     this.Controls.Add(this.mISOCodeLabels[i]);
                 }

@@ -63,10 +63,10 @@ namespace FenroFen.PocketPC.Expenses
 
             // ISO labels sit in the right column and rates in the middle column. Both step down 25
             // pixels per row, matching the "=" labels at 70, 95, 120, 145 and 170.
-            Point loc1 = new Point(160, 72);
-            Size siz1 = new Size(60, 21);
-            Point loc2 = new Point(95, 72);
-            Size siz2 = new Size(60, 21);
+            Point isoCodeLocation = new Point(160, 72);
+            Size isoCodeSize = new Size(60, 21);
+            Point rateLocation = new Point(95, 72);
+            Size rateSize = new Size(60, 21);
             Font rateFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
 
             // The saved list holds the reference currency at index 0, followed by kNumberOfButtons
@@ -77,21 +77,21 @@ namespace FenroFen.PocketPC.Expenses
             {
                 mCurrencies[i] = (CurrencyEntity)list[i+1];
                 mISOCodeLabels[i] = new Label();
-                mISOCodeLabels[i].Location = loc1;
-                mISOCodeLabels[i].Size = siz1;
+                mISOCodeLabels[i].Location = isoCodeLocation;
+                mISOCodeLabels[i].Size = isoCodeSize;
                 mISOCodeLabels[i].Visible = false;
                 mISOCodeLabels[i].ForeColor = MainDefines.kTextForeColor;
-                loc1.Offset(0,25);
+                isoCodeLocation.Offset(0,25);
                 Controls.Add(mISOCodeLabels[i]);
 
                 mRateLabels[i] = new Label();
-                mRateLabels[i].Location = loc2;
-                mRateLabels[i].Size = siz2;
+                mRateLabels[i].Location = rateLocation;
+                mRateLabels[i].Size = rateSize;
                 mRateLabels[i].TextAlign = ContentAlignment.MiddleRight;
                 mRateLabels[i].Visible = false;
                 mRateLabels[i].ForeColor = MainDefines.kTextForeColor;
                 mRateLabels[i].Font = rateFont;
-                loc2.Offset(0,25);
+                rateLocation.Offset(0,25);
                 Controls.Add(mRateLabels[i]);
             }
         }
@@ -339,7 +339,7 @@ namespace FenroFen.PocketPC.Expenses
             }
         }
 
-        private void mImageButton1_Click(object sender, System.EventArgs e)
+        private void mImageButtons_Click(object sender, System.EventArgs e)
         {
             for(int i=0; i<kNumberOfButtons; i++)
             {
@@ -441,7 +441,7 @@ namespace FenroFen.PocketPC.Expenses
                 mImageButtons[i].Text = mCurrencies[i].PrISOcode;
                 mImageButtons[i].Font = this.Font;
                 mImageButtons[i].TextOffset = textOffset;
-				mImageButtons[i].Click += new System.EventHandler(mImageButton1_Click);
+				mImageButtons[i].Click += new System.EventHandler(mImageButtons_Click);
                 Controls.Add(mImageButtons[i]);
             }
         }
