@@ -56,7 +56,7 @@ namespace FenroFen.PocketPC.Expenses {
       // Required for Windows Form Designer support
       //
       InitializeComponent();
-      listReport.BackColor = Color.FromArgb(248, 246, 203);
+      listReport.BackColor = MainDefines.kTextBackColor;
     }
 
     /// <summary>

@@ -148,7 +148,7 @@ namespace FenroFen.PocketPC.Expenses
 				if (mVGA)
 				{
 					//Try to load VGA images
-					key = "VGA_" + imageName;
+					key = MainDefines.kVGAPrefix + imageName;
 				}
 				else
 				{
@@ -447,11 +447,11 @@ namespace FenroFen.PocketPC.Expenses
 				if (strHomeCurrency == null)
 				{
 					// Means this is fresh first time launch, in which the online rates list is not updated yet
-					ArrayList rates = CurrencyUI.BuildCurrencyList("OnlineRatesList", "OnlineRatesCountries");
+					ArrayList rates = CurrencyUI.BuildCurrencyList(CurrencyUI.kOnlineRatesList, CurrencyUI.kOnlineRatesCountries);
 
 					// Make sure we insert our home country in right position
 					rates[0] = form.PrCurrency;
-					CurrencyUI.SaveCurrencyList(rates, "OnlineRatesList", "OnlineRatesCountries");
+					CurrencyUI.SaveCurrencyList(rates, CurrencyUI.kOnlineRatesList, CurrencyUI.kOnlineRatesCountries);
 				}
 
 				// Settings are written only when no home currency was stored or its code changed.

@@ -276,7 +276,7 @@ namespace FenroFen.PocketPC.Expenses
             // rate. For example, 1.5 / 1.2 gives 1.250. An item rate of zero gives Infinity, not
             // an exception.
             double rate = ExpenseManager.CurrentReport.PrReportCurrency.PrRate/mCurrency.PrRate;
-            textBoxRate.Text = rate.ToString("F3");
+            textBoxRate.Text = rate.ToString(MainDefines.kCurrencyRateFormat);
             labelRate.Text = ExpenseManager.CurrentReport.PrReportCurrency.PrISOcode + "/" + mCurrency.PrISOcode;
             
             // labelRate is hidden and drawn by the form's paint pass, so its area has to be
@@ -443,7 +443,7 @@ namespace FenroFen.PocketPC.Expenses
 
                     // Rounding to three decimals can make the next recomputed amount differ
                     // slightly from what the user typed.
-                    textBoxRate.Text = rate.ToString("F3");
+                    textBoxRate.Text = rate.ToString(MainDefines.kCurrencyRateFormat);
 
                     mLock = false;
                 }

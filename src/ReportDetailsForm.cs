@@ -72,14 +72,14 @@ namespace FenroFen.PocketPC.Expenses
 			textBudget.Location = new Point(110, 110);
 			textBudget.Size = new Size(60, 20);
 			textBudget.GotFocus += new EventHandler(textBudget_GotFocus);
-			textBudget.BackColor = Color.FromArgb(248, 246, 203);
+			textBudget.BackColor = MainDefines.kTextBackColor;
 			Controls.Add(textBudget);
 
 			textCash = new NumericTextBox();
 			textCash.Location = new Point(110, 135);
 			textCash.Size = new Size(60, 20);
 			textCash.GotFocus += new EventHandler(textCash_GotFocus);
-			textCash.BackColor = Color.FromArgb(248, 246, 203);
+			textCash.BackColor = MainDefines.kTextBackColor;
 			Controls.Add(textCash);
 
 			//
@@ -87,9 +87,9 @@ namespace FenroFen.PocketPC.Expenses
 			//
 			InitializeComponent();
 
-			comboBudget.BackColor = Color.FromArgb(248, 246, 203);
-			comboCash.BackColor = Color.FromArgb(248, 246, 203);
-			numericUpDownDays.BackColor = Color.FromArgb(248, 246, 203);
+			comboBudget.BackColor = MainDefines.kTextBackColor;
+			comboCash.BackColor = MainDefines.kTextBackColor;
+			numericUpDownDays.BackColor = MainDefines.kTextBackColor;
 		}
 
 		protected override void Dispose(bool disposing)

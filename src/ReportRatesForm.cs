@@ -201,9 +201,8 @@ namespace FenroFen.PocketPC.Expenses
                     this.mReportCurrencyLabels[i].Text = key + " =";
                     this.Controls.Add(this.mReportCurrencyLabels[i]);
 
-                    // The argument is taken to be the digit count the box accepts, matching the
-                    // three decimals from CalculateItemRate.
-                    this.mRateTextBoxes[i] = new FenroFen.Controls.PocketPC.NumericTextBox(3);
+                    // The box takes as many decimals as CalculateItemRate shows.
+                    this.mRateTextBoxes[i] = new FenroFen.Controls.PocketPC.NumericTextBox(MainDefines.kCurrencyRatePrecision);
                     this.mRateTextBoxes[i].Location = rateLocation;
                     this.mRateTextBoxes[i].Size = rateSize;
                     this.mRateTextBoxes[i].BackColor = MainDefines.kTextBackColor;
@@ -373,7 +372,7 @@ namespace FenroFen.PocketPC.Expenses
         {
             if (rate != 0)
             {
-                return (this.mReportCurrencyRate / rate).ToString("F3");
+                return (this.mReportCurrencyRate / rate).ToString(MainDefines.kCurrencyRateFormat);
             }
             return "";
         }

@@ -71,7 +71,7 @@ namespace FenroFen.PocketPC.Expenses
 
             // The saved list holds the reference currency at index 0, followed by kNumberOfButtons
             // others. It must contain at least six entries, or list[i+1] throws.
-            ArrayList list = CurrencyUI.BuildCurrencyList("OnlineRatesList", "OnlineRatesCountries");
+            ArrayList list = CurrencyUI.BuildCurrencyList(CurrencyUI.kOnlineRatesList, CurrencyUI.kOnlineRatesCountries);
             mReferenceCurrency = (CurrencyEntity)list[0];
             for(int i=0; i<kNumberOfButtons; i++)
             {
@@ -290,7 +290,7 @@ namespace FenroFen.PocketPC.Expenses
             {
                 list.Add(mCurrencies[i]);
             }
-            CurrencyUI.SaveCurrencyList(list, "OnlineRatesList", "OnlineRatesCountries" );
+            CurrencyUI.SaveCurrencyList(list, CurrencyUI.kOnlineRatesList, CurrencyUI.kOnlineRatesCountries);
         }
 
         #region menu functions
@@ -369,7 +369,7 @@ namespace FenroFen.PocketPC.Expenses
                 // rate of zero from Feed gives infinity or NaN rather than an exception, because
                 // this is double division.
                 double invRate = mReferenceCurrency.PrRate / mCurrencies[mButtonIndex].PrRate;
-                mRateLabels[mButtonIndex].Text = invRate.ToString("F3");
+                mRateLabels[mButtonIndex].Text = invRate.ToString(MainDefines.kCurrencyRateFormat);
                 // Resetting to -1 ends the pick, so later list selections are ignored and the
                 // reference combo responds again.
                 mButtonIndex = -1;
@@ -388,7 +388,7 @@ namespace FenroFen.PocketPC.Expenses
 				// reference rate over currency rate. For example, a reference rate of 1.0 and a
 				// currency rate of 0.8 show "1.250" under format F3.
 				double invRate = mReferenceCurrency.PrRate / mCurrencies[i].PrRate;
-				mRateLabels[i].Text = invRate.ToString("F3");
+				mRateLabels[i].Text = invRate.ToString(MainDefines.kCurrencyRateFormat);
 			}
 		}
 
