@@ -329,7 +329,7 @@ namespace FenroFen.PocketPC.Expenses {
       this.Menu = this.mainMenu1;
       this.Load += new System.EventHandler(this.ExpenseReportForm_Load);
       // On Closing: under Mono, Application.Exit (Tools > Exit) raises no Closed.
-      this.Closing += new System.ComponentModel.CancelEventHandler(this.ExpenseReportForm_Closed);
+      this.Closing += new System.ComponentModel.CancelEventHandler(this.ExpenseReportForm_Closing);
       this.Paint += new System.Windows.Forms.PaintEventHandler(this.ExpenseReportForm_Paint);
 
     }
@@ -354,7 +354,7 @@ namespace FenroFen.PocketPC.Expenses {
       imageButtonAddItem.Location   = new System.Drawing.Point(5,154);
       imageButtonAddItem.Size       = new System.Drawing.Size(110,22);
       Controls.Add(imageButtonAddItem);
-      imageButtonAddItem.Click     += new EventHandler(button1_Click);
+      imageButtonAddItem.Click     += new EventHandler(imageButtonAddItem_Click);
       imageButtonAddItem.Image      = FormManager.GetImage("buttonAddItem_Normal.gif");
       imageButtonAddItem.PrPressedImage = FormManager.GetImage("buttonAddItem_Pressed.gif");
       imageButtonAddItem.PrBackground   = imageBackground;
@@ -515,7 +515,7 @@ namespace FenroFen.PocketPC.Expenses {
 			labelTitle.Text = text + " " + FormManager.GetString("strSummary") + ":";
     }
 
-    private void button1_Click(object sender, System.EventArgs e)
+    private void imageButtonAddItem_Click(object sender, System.EventArgs e)
     {
       ExpenseManager.CreateItem();
       EditItem();
@@ -759,7 +759,7 @@ namespace FenroFen.PocketPC.Expenses {
     /// Remembers the last item currency and country for the next session, but only when a report
     /// was open.
     /// </summary>
-    private void ExpenseReportForm_Closed(object sender, System.EventArgs e)
+    private void ExpenseReportForm_Closing(object sender, System.EventArgs e)
     {
       if(ExpenseManager.CurrentReport == null)
         return;
