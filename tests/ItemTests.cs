@@ -8,8 +8,8 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// Jobs 6 to 9: the report summary and its totals, and adding, editing, duplicating, deleting
-	/// and converting items.
+	/// The report summary and its totals, and adding, editing, duplicating, deleting and
+	/// converting items.
 	/// </summary>
 	public class ItemTests
 	{

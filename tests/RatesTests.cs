@@ -7,7 +7,7 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// Jobs 10 and 11: the report's rates and the online rates.
+	/// The report's rates and the online rates.
 	/// </summary>
 	public class RatesTests
 	{

@@ -8,8 +8,7 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// Jobs 3, 4 and 5: report management, report details, and renaming, duplicating and deleting
-	/// reports.
+	/// Report management, report details, and renaming, duplicating and deleting reports.
 	/// </summary>
 	public class ReportTests
 	{

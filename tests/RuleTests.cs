@@ -9,7 +9,7 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// The rules the jobs rest on: report names, item rates, receipt numbers, remembered notes,
+	/// The rules the program rests on: report names, item rates, receipt numbers, remembered notes,
 	/// partial rate tables and what storage keeps.
 	/// </summary>
 	public class RuleTests

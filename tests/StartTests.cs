@@ -7,8 +7,7 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// Jobs 1, 2, 14, 16 and 17: the start, preferences, exit, and what reaches the program from
-	/// outside.
+	/// The start, preferences, exit, and what reaches the program from outside.
 	/// </summary>
 	public class StartTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 namespace FenroFen.PocketPC.Expenses.Tests
 {
 	/// <summary>
-	/// Jobs 12, 13 and 15: About, Help and the subscription screens.
+	/// About, Help and the subscription screens.
 	/// </summary>
 	public class ToolsTests
 	{
