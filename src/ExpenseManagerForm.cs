@@ -619,11 +619,7 @@ namespace FenroFen.PocketPC.Expenses
 			// and selected.
 			if (expenseReport != null)
 			{
-				// Mono keeps the selection on row 0 when a row goes in above it, and selecting row
-				// 0 again would then load no report: the selection is cleared first.
-				this.listBoxReports.SelectedIndex	= -1;
-				this.listBoxReports.Items.Insert(0, expenseReport.PrName);
-				this.listBoxReports.SelectedIndex	= 0;
+				this.InsertReport(expenseReport);
 			}
 
 			this.mIgnoreDeactivate = false;
@@ -814,14 +810,22 @@ namespace FenroFen.PocketPC.Expenses
 			{
 				this.mExpenseReport = expenseReport;
 				// New reports go to the top of the list and become the selection.
-				// Mono keeps the selection on row 0 when a row goes in above it, and selecting row
-				// 0 again would then load no report: the selection is cleared first.
-				this.listBoxReports.SelectedIndex	= -1;
-				this.listBoxReports.Items.Insert(0, expenseReport.PrName);
-				this.listBoxReports.SelectedIndex	= 0;
+				this.InsertReport(expenseReport);
 			}
 
 			this.mIgnoreDeactivate = false;
+		}
+
+		//
+		// InsertReport
+		//
+		private void InsertReport(ExpenseReport report)
+		{
+			// Mono keeps the selection on row 0 when a row goes in above it, and selecting row
+			// 0 again would then load no report: the selection is cleared first.
+			this.listBoxReports.SelectedIndex	= -1;
+			this.listBoxReports.Items.Insert(0, report.PrName);
+			this.listBoxReports.SelectedIndex	= 0;
 		}
 
 		//
